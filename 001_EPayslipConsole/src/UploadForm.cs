@@ -10,6 +10,7 @@ using System.ServiceModel.Description;
 using System.Collections.Generic;
 
 using EPayslipConsole.EPayslipsService;
+using JalteRio;
 
 namespace EPayslipConsole
 {
@@ -150,6 +151,10 @@ namespace EPayslipConsole
 
 				// Clean up PDF's
 				DeleteFiles(_filePath, "PDF");
+
+				// Return success/failure; with no files found the form stays up, showing the
+				// message until OK is pressed
+				DialogResult = formReturn;
 			}
 			else
 			{
@@ -162,9 +167,6 @@ namespace EPayslipConsole
 				this.btnButton.Text = "&OK";
 				this.btnButton.Enabled = true;
 			}
-
-			// Return success/failure
-			DialogResult = formReturn;
 		}
 
 		#region Message Icon
@@ -249,8 +251,8 @@ namespace EPayslipConsole
 		}
 
 		/// <summary>
-		/// Returns the text after the last backslash and ignores one trailing backslash. A name
-		/// with no backslash is returned whole.
+		/// Returns the text after the last backslash or slash and ignores one trailing backslash.
+		/// A name with neither is returned whole.
 		/// </summary>
 		private string GetFileName(string filePath)
 		{
@@ -261,7 +263,7 @@ namespace EPayslipConsole
 			}
 
 			// Return filename
-			return filePath.Substring(filePath.LastIndexOf(@"\") + 1, filePath.Length - (filePath.LastIndexOf(@"\") + 1));
+			return filePath.Substring(filePath.LastIndexOfAny(new char[] { '\\', '/' }) + 1);
 		}
 
 		/// <summary>

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Runtime.InteropServices;
 using JalteRio.Utilities;
-using JalteRio.Utilities.Enums;
+using static JalteRio.Utilities.Enums;
 using JalteRio.Validation;
 using System.Collections.Generic;
 using JalteRio.Letters;

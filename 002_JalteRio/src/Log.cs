@@ -10,7 +10,7 @@ using JalteRio.Letters;
 using JalteRio.Logging;
 using JalteRio.Validation;
 
-namespace JalteRio
+namespace JalteRio.Logging
 {
     /// <summary>
     /// Hidden from COM so these logging helpers cannot be reached through the assembly's COM

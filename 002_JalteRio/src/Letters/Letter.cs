@@ -5,9 +5,8 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using System.Xml;
 using System.Xml.Serialization;
-using JalteRio.Letters.EmailLetters;
 using JalteRio.Utilities;
-using JalteRio.Utilities.Enums;
+using static JalteRio.Utilities.Enums;
 using JalteRio.Validation;
 namespace JalteRio.Letters
 {

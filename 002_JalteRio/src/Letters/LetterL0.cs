@@ -1,4 +1,3 @@
-using JalteRio.Employees;
 using JalteRio.Utilities;
 using JalteRio.Validation;
 using System;

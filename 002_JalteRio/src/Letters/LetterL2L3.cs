@@ -5,7 +5,6 @@ namespace JalteRio.Letters
     using System.IO;
     using System.Xml;
     using System.Xml.Serialization;
-    using JalteRio.CommonData;
     using JalteRio.Utilities;
     using JalteRio.Validation;
 

@@ -3,7 +3,7 @@ using System.Xml;
 using System.IO;
 using System.Xml.Serialization;
 using System.Collections.Generic;
-using JalteRio.Utilities.Enums;
+using static JalteRio.Utilities.Enums;
 using JalteRio.Validation;
 
 namespace JalteRio.Letters

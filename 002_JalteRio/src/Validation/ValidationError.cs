@@ -1,4 +1,4 @@
-using JalteRio.Utilities.Enums;
+using static JalteRio.Utilities.Enums;
 using System;
 using System.Runtime.InteropServices;
 namespace JalteRio.Validation
