@@ -33,6 +33,8 @@ namespace Tests
             });
             string line = _process.StandardOutput.ReadLine();
             Assert.StartsWith("Listening on", line);
+            // Keep reading, so that the stand-in never waits on a full pipe
+            _process.StandardOutput.ReadToEndAsync();
         }
 
         public static string NewFolder()

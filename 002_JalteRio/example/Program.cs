@@ -11,6 +11,12 @@ static class Program
 {
     static int Main(string[] args)
     {
+        // The controller calls the web service synchronously on this thread, and in QA mode it shows
+        // message boxes first. Under Mono the client can queue its completion to the Windows Forms
+        // synchronization context those install, where it waits behind the blocked call until the
+        // call times out; so none is installed.
+        System.Windows.Forms.WindowsFormsSynchronizationContext.AutoInstall = false;
+
         Company company = new Company();
         company.CompanyName = "Acme Widgets Ltd";
         company.CompanyPAYEReference = "123/AB456";
