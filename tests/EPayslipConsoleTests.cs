@@ -176,6 +176,20 @@ namespace Tests
             Assert.Matches(@"^\d{4}-\d\d-\d\d \d\d:\d\d:\d\d Files found: 1\r?\n$", log.Substring(before.Length));
         }
 
+        [Fact]
+        public void An_unlisted_message_icon_clears_the_picture()
+        {
+            UploadForm form = new UploadForm("LIC1", "Acme Ltd", "user", "secret", "", "", "Other", StandIn.NewFolder());
+            PictureBox picture = (PictureBox)form.Controls["picIcon"];
+
+            form.SetMessageIcon(MessageBoxIcon.Exclamation);
+            form.SetMessageIcon(MessageBoxIcon.None);
+            Assert.Null(picture.Image);
+            // With no picture set it stays clear
+            form.SetMessageIcon(MessageBoxIcon.None);
+            Assert.Null(picture.Image);
+        }
+
         [Theory]
         [InlineData("M", "3", "June")]
         [InlineData("M", "10", "January")]

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -139,6 +140,7 @@ namespace Tests
             Assert.Equal("Join", (string)l1t.Element("JoinType"));
             Assert.Equal("3.00%", (string)l1t.Element("EmployeeContribution"));
             Assert.Equal("£40.00", (string)l1t.Element("EmployerContribution"));
+            Assert.Equal("Entitled worker", (string)l1t.Element("WorkerStatus"));
             Assert.Equal("01/04/2014", (string)Received("L1_Ann_Lee.xml").Element("AutomaticEnrolmentDate"));
             Assert.Equal("01/07/2014", (string)Received("L6_Bob_Ray.xml").Element("DeferralDate"));
             string log = LogFile("OEProcessingLog.xml");
@@ -193,6 +195,52 @@ namespace Tests
             Assert.Contains("<LetterType>L1T</LetterType>", errors);
             // Outside DevMode the processing log keeps errors only
             Assert.DoesNotContain("Process started", LogFile("OEProcessingLog.xml"));
+        }
+
+        [Fact]
+        public void J4_refused_letters_are_recorded_beside_an_incomplete_employee()
+        {
+            Controller controller = NewController(NewCompany(), "wrong", _fixture.Address, ann: NewEmployee(1, "Ann", ""));
+
+            controller.PublishPensionCommunications();
+
+            Assert.Equal(new[] { 21 }, controller.FailedLetters.Cast<Letter>().Select(l => l.LetterId));
+            Assert.Contains("<LetterType>L1T</LetterType>", LogFile("OESubmissionErrors.xml"));
+        }
+
+        [Fact]
+        public void J4_a_letter_that_cannot_be_serialized_is_failed_and_not_uploaded()
+        {
+            Employee ann = NewEmployee(1, "Ann", "Lee");
+            // Cut in the middle of a character, as a fixed-width field can be
+            ann.EmployeeContactDetails.AddressLine2 = "Flat 1 \uD83C";
+            Controller controller = NewController(NewCompany(), "secret", _fixture.Address, ann: ann);
+
+            // The failed letters can't be written to the submission errors file either: its message box is closed
+            using (new MessageBoxes())
+            {
+                controller.PublishPensionCommunications();
+            }
+
+            Assert.Equal(new[] { 11, 12, 13, 14 }, controller.FailedLetters.Cast<Letter>().Select(l => l.LetterId));
+            Assert.All(controller.FailedLetters.Cast<Letter>(), l => Assert.NotEmpty(l.Message));
+            Assert.Equal(new[] { 21, 22, 23, 24 }, _transmitted.Select(l => l.LetterId));
+            Assert.Equal(4, Directory.GetFiles(_fixture.Service.Folder).Length);
+        }
+
+        [Fact]
+        public void Letter_details_that_cannot_be_filled_end_the_run_with_an_error()
+        {
+            Company company = NewCompany();
+            company.CompanyPensionContact = null;
+            Controller controller = NewController(company, "secret", _fixture.Address);
+
+            controller.PublishPensionCommunications();
+
+            Assert.StartsWith("Error: ", _events.Single());
+            Assert.Empty(controller.ValidationErrorList);
+            Assert.Empty(controller.Company.Employees);
+            Assert.Empty(Directory.GetFiles(_fixture.Service.Folder));
         }
 
         [Fact]
@@ -337,6 +385,60 @@ namespace Tests
             employee.PopulateLetterDetails(NewCompany());
 
             Assert.Equal(new[] { "Employee Surname missing", "Employee Forename 1 missing", "Employee Address Line 1 missing" }, ((Letter)employee.EmployeeLetters[0]).Validate().Select(e => e.Message));
+        }
+
+        [Theory]
+        [InlineData(Enums.LetterTypes.L0, true)]
+        [InlineData(Enums.LetterTypes.L1AEDateSet, false)]
+        [InlineData(Enums.LetterTypes.L1OptInDateSet, false)]
+        [InlineData(Enums.LetterTypes.L1P, false)]
+        [InlineData(Enums.LetterTypes.L1T, false)]
+        [InlineData(Enums.LetterTypes.L2L3, false)]
+        [InlineData(Enums.LetterTypes.L4, true)]
+        [InlineData(Enums.LetterTypes.L6, false)]
+        public void A_letter_is_complete_only_when_its_own_and_the_base_data_are(Enums.LetterTypes type, bool completeWithoutPayFrequency)
+        {
+            Employee employee = NewEmployee(1, "Ann", "Lee");
+            employee.AddLetter(1, type, DateTime.Today, Enums.WorkerStatus.None);
+            Letter letter = (Letter)employee.EmployeeLetters[0];
+
+            employee.PopulateLetterDetails(NewCompany());
+            Assert.True(letter.IsLetterDatasetComplete);
+
+            employee.PayFrequency = null;
+            employee.PopulateLetterDetails(NewCompany());
+            Assert.Equal(completeWithoutPayFrequency, letter.IsLetterDatasetComplete);
+
+            employee.PayFrequency = "Monthly";
+            employee.EmployeeContactDetails.Surname = null;
+            employee.PopulateLetterDetails(NewCompany());
+            Assert.False(letter.IsLetterDatasetComplete);
+        }
+
+        [Theory]
+        [InlineData(Enums.LetterTypes.L1AEDateSet, "AutomaticEnrolmentDate", "4/1/2014")]
+        [InlineData(Enums.LetterTypes.L1OptInDateSet, "OptInDate", "5/1/2014")]
+        [InlineData(Enums.LetterTypes.L1P, "DeferralDate", "4/1/2014")]
+        [InlineData(Enums.LetterTypes.L6, "DeferralDate", "4/1/2014")]
+        public void Letter_dates_work_under_a_month_first_culture(Enums.LetterTypes type, string element, string expected)
+        {
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("en-US");
+            try
+            {
+                Company company = NewCompany();
+                Employee employee = NewEmployee(1, "Ann", "Lee");
+                employee.AddLetter(1, type, DateTime.Today, Enums.WorkerStatus.None);
+                employee.PopulateLetterDetails(company);
+                Letter letter = (Letter)employee.EmployeeLetters[0];
+
+                Assert.Empty(letter.Validate());
+                Assert.Equal(expected, (string)XElement.Parse(letter.SerializeLetter(company, employee)).Element(element));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Fact]

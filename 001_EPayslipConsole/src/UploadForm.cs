@@ -190,7 +190,12 @@ namespace EPayslipConsole
 					this.picIcon.Image = SystemIcons.Question.ToBitmap();
 					break;
 				default:
-					this.picIcon.Image.Dispose();
+					// Any other value clears the icon; the disposed image is not kept.
+					if (this.picIcon.Image != null)
+					{
+						this.picIcon.Image.Dispose();
+					}
+					this.picIcon.Image = null;
 					break;
 			}
 		}
@@ -574,6 +579,11 @@ namespace EPayslipConsole
 				}
 				finally
 				{
+					// The client's channel is released whether the run ended well or not.
+					if (uploadService != null)
+					{
+						((ICommunicationObject)uploadService).Abort();
+					}
 					uploadService = null;
 				}
 

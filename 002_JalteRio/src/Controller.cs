@@ -138,14 +138,14 @@ namespace JalteRio
         }
 
         /// <summary>
-        /// Any assignment, including false, sets the cancel flag. The flag is only cleared when a
-        /// new publish passes the send checks, and it is only checked between letters.
+        /// The assigned value sets or clears the cancel flag. The flag is also cleared when a new
+        /// publish passes the send checks, and it is only checked between letters.
         /// </summary>
         public bool CancelProcessing
         {
             set
             {
-                _cancelled = true;
+                _cancelled = value;
             }
         }
 
@@ -221,8 +221,8 @@ namespace JalteRio
         public List<ValidationError> ValidationErrors { get; set; }
 
         /// <summary>
-        /// Exposes the validation errors to COM callers as a read-only ArrayList. This throws if
-        /// read before the first publish, because ValidationErrors is only created in IsValid().
+        /// Exposes the validation errors to COM callers as a read-only ArrayList. Before the first
+        /// publish it is empty; IsValid() creates the list anew on each publish.
         /// </summary>
         public ArrayList ValidationErrorList
         {
@@ -259,6 +259,7 @@ namespace JalteRio
             _failedLetters = new ArrayList();
             _letterXml = new List<Letter>();
             _webBinding = new Binding();
+            ValidationErrors = new List<ValidationError>();
         }
 
         private void PopulateLetters()
@@ -274,7 +275,7 @@ namespace JalteRio
         /// Main entry point. Order matters: letter details are calculated before anything else, and
         /// IsValid() must run before SendPensionData() because it creates the ValidationErrors list
         /// that the later steps append to and count. If an exception occurs before IsValid() runs,
-        /// ValidationErrors is still null, so the count check after the catch block throws.
+        /// the list of the constructor or of the previous publish is counted.
         /// </summary>
         public void PublishPensionCommunications()//main publish method
         {
@@ -361,13 +362,18 @@ namespace JalteRio
                 Log.CreateLogEntry(new ArrayList(_logEntries), ProcessLogFilePath);
             }
             // By now ValidationErrors also holds employee and letter errors gathered during
-            // sending. The failed-letter file is only written when none were found, which means a
-            // single invalid letter stops failed uploads from being recorded here.
-            if (ValidationErrors.Count == 0)
+            // sending. The failed-letter file is written unless the company failed validation,
+            // whose errors were written to the same file above.
+            if (!ValidationErrors.Exists(vError => vError.Level == Utilities.Enums.ValidationLevel.Company))
             {
                 JalteRio.Logging.Log.CreateLogEntry(_failedLetters, SubmissionErrorsFilePath);
             }
 
+            // The service client of this run is released; the next publish creates a new one.
+            if (_service != null)
+            {
+                _service.Abort();
+            }
             // The company is disposed at the end of every run, including failed runs. The
             // controller must be given a company again through InitialiseCompany before it is
             // published again, and Dispose() will dispose the same object a second time.
@@ -394,8 +400,9 @@ namespace JalteRio
                 if (_endPointAddress.Length > 0)
                 {
                     BasicHttpBinding basicBinding = new BasicHttpBinding();
-                    // The handler is added again on every call, so repeated publishes on one
-                    // controller raise each binding error event once more each time.
+                    // The handler is removed before it is added, so repeated publishes on one
+                    // controller raise each binding error event once.
+                    WebBinding.OEBindingEvent -= new JalteRio.Binding.BindingEvent(WebBinding_OEBindingEvent);
                     WebBinding.OEBindingEvent += new JalteRio.Binding.BindingEvent(WebBinding_OEBindingEvent);
 
                     basicBinding = WebBinding.GetBinding();
@@ -500,14 +507,14 @@ namespace JalteRio
                                     xmlLetterData = string.Empty;
                                     xmlLetterData = letter.SerializeLetter(_company, employee);
 
-                                    // A serialize failure is reported but the letter is still
-                                    // uploaded, with empty XmlData.
+                                    // A serialize failure is reported and the letter is failed,
+                                    // not uploaded.
                                     if (string.IsNullOrEmpty(xmlLetterData))
                                     {
                                         OEEvnt(Utilities.Enums.CommsEvents.Error, "Letter Serialize Failure", letter.LetterType);
+                                        _failedLetters.Add(letter);
                                     }
-
-                                    if (sendLetter)
+                                    else if (sendLetter)
                                     {
                                         _logEntries.Add(new LogEntry("Creating upload model"));
                                         PensionUploadModel pensionDetails = new PensionUploadModel()

@@ -385,7 +385,8 @@ namespace JalteRio
         /// </summary>
         public void Dispose()
         {
-            _letters.Clear();
+            if (_letters != null)
+                _letters.Clear();
             _letters = null;
             _employeeContactDetails = null;
             

@@ -22,6 +22,10 @@ namespace JalteRio.Logging
     {
         #region Class Methods
 
+        // Made once and kept: a serializer made with extra types is not cached by the framework.
+        private static XmlSerializer _companySerializer;
+        private static XmlSerializer _arrayListSerializer;
+
         /// <summary>
         /// Creates a log file containing the company object
         /// </summary>
@@ -34,14 +38,14 @@ namespace JalteRio.Logging
                 XmlDocument xDoc = new XmlDocument();
 
                 //Create an XML serializer object and serialize the object
-                XmlSerializer serializer = new XmlSerializer(typeof(Company),
+                XmlSerializer serializer = _companySerializer ?? (_companySerializer = new XmlSerializer(typeof(Company),
                     new Type[] { typeof(Letter),
                     typeof(LetterL1AEDateSet),typeof(LetterL0),
                     typeof(LetterL1P),typeof(LetterL1T),
                     typeof(LetterL2L3), typeof(LetterL4),
                         typeof(LetterL6),
                     typeof(Employee), typeof(ContactAddress),
-                    typeof(PensionProvider), typeof(Company)});
+                    typeof(PensionProvider), typeof(Company)}));
 
                 using (MemoryStream ms = new MemoryStream())
                 {
@@ -80,7 +84,7 @@ namespace JalteRio.Logging
                 XmlDocument xDoc = new XmlDocument();
 
                 //Create an XML serializer object and serialize the object
-                XmlSerializer serializer = new XmlSerializer(typeof(ArrayList),
+                XmlSerializer serializer = _arrayListSerializer ?? (_arrayListSerializer = new XmlSerializer(typeof(ArrayList),
                     new Type[] {
                         typeof(ArrayList),
                         typeof(LogEntry),
@@ -93,7 +97,7 @@ namespace JalteRio.Logging
                         typeof(LetterL2L3),
                         typeof(LetterL4),
                         typeof(LetterL6),
-                        typeof(ValidationError) });
+                        typeof(ValidationError) }));
 
                 using (MemoryStream ms = new MemoryStream())
                 {

@@ -132,6 +132,8 @@ namespace JalteRio.Letters
         {
             // No backing field; the text is derived from EmployeeWorkerStatus on every read.
             get { return ((Enum)this.EmployeeWorkerStatus).GetDescription(); }
+            // Left empty so XmlSerializer writes the element; a value read back is discarded.
+            set { }
         }
 
 
@@ -415,8 +417,7 @@ namespace JalteRio.Letters
         /// <param name="ID"></param>
         public Letter(int ID)
         {
-            // Strings start empty rather than null so IsLetterDatasetComplete can call Trim()
-            // without throwing.
+            // Strings start empty rather than null.
             _letterId = ID;
             _eLetterType = Utilities.Enums.LetterTypes.Default;
             _letterType = "Default";
@@ -487,8 +488,8 @@ namespace JalteRio.Letters
             this.EmployeeCode = employee.EmployeeCode;
         }
         /// <summary>
-        /// Any failure is swallowed and an empty string is returned, so callers must treat an empty
-        /// result as a failed serialization.
+        /// Any failure is kept in Message and an empty string is returned, so callers must treat an
+        /// empty result as a failed serialization.
         /// </summary>
         internal virtual string SerializeLetter(Company company, Employee employee)
         {
@@ -517,9 +518,9 @@ namespace JalteRio.Letters
                 }
 
             }
-            catch
+            catch (Exception ex)
             {
-    
+                Message = ex.Message;
             }
             return strRetXML;
         }
@@ -528,10 +529,9 @@ namespace JalteRio.Letters
         {
             get
             {
-                // Trim() is called on each field, so a null field throws instead of returning
-                // false. Only the ID constructor guarantees empty strings; the default constructor
-                // leaves them null. Whitespace-only values count as missing.
-                if (this.EmployeeSurname.Trim().Length == 0 || this.EmployeeForename1.Trim().Length == 0 || this.EmployeeAddressLine1.Trim().Length == 0 || this.LetterType.Trim().Length == 0)
+                // Null, empty and whitespace-only values count as missing; the default constructor
+                // leaves the fields null.
+                if (string.IsNullOrWhiteSpace(this.EmployeeSurname) || string.IsNullOrWhiteSpace(this.EmployeeForename1) || string.IsNullOrWhiteSpace(this.EmployeeAddressLine1) || string.IsNullOrWhiteSpace(this.LetterType))
                     return false;
                 return true;
             }
@@ -578,7 +578,7 @@ namespace JalteRio.Letters
         {
             // Never returns null. An empty list means the three required employee fields are
             // present, and each missing field adds its own error. Unlike IsLetterDatasetComplete,
-            // null fields are tolerated here and LetterType is not checked. The display name is
+            // LetterType is not checked here. The display name is
             // surname, a space, then forename 1, so an empty surname with forename "Ann" gives "
             // Ann".
             List<ValidationError> vErrors = new List<ValidationError>();

@@ -13,6 +13,9 @@ namespace JalteRio.Letters
     [XmlRoot("Data")]
     public class LetterL0 : Letter
     {
+        // Made once and kept: a serializer made with extra types is not cached by the framework.
+        private static XmlSerializer _serializer;
+
         [XmlElement(ElementName = "StagingDate")]
         public string StagingDate { get { return _StagingDate.ToShortDateString(); } set { } }
 
@@ -46,7 +49,7 @@ namespace JalteRio.Letters
                 // them can be serialized without an error.
                 Type[] types = new Type[] { typeof(ArrayList), typeof(PensionProvider) };
                 XmlDocument doc = new XmlDocument();
-                XmlSerializer xSer = new XmlSerializer(typeof(LetterL0), types);
+                XmlSerializer xSer = _serializer ?? (_serializer = new XmlSerializer(typeof(LetterL0), types));
 
                 using (MemoryStream memStream = new MemoryStream())
                 {
@@ -63,9 +66,10 @@ namespace JalteRio.Letters
             }
             catch (Exception ex)
             {
-                // A serialization failure is only written to the console, and an empty string is
-                // returned to the caller.
+                // A serialization failure is written to the console and kept in Message, and an
+                // empty string is returned to the caller.
                 Console.WriteLine(ex.Message);
+                Message = ex.Message;
             }
             return serializedXML;
         }

@@ -59,14 +59,14 @@ namespace JalteRio.Letters
             get
             {
                 bool result = false;
-                    // Trim is called on each string, so a null here throws. The ID constructor
-                    // sets every string to empty, but the parameterless one does not.
-                    if (PayFrequency.Trim().Length == 0 ||
-                        AutomaticEnrolmentDate.Trim().Length == 0 ||
-                        FundName.Trim().Length == 0 ||
-                        FundAddressLine1.Trim().Length == 0 ||
-                        (Convert.ToInt16(EmployeeContribution) * 100) > 0 ||
-                        (Convert.ToInt16(EmployerContribution) * 100) > 0)
+                    // A null string counts as missing; the parameterless constructor leaves them
+                    // null. A contribution that is not above zero is missing too.
+                    if (string.IsNullOrWhiteSpace(PayFrequency) ||
+                        string.IsNullOrWhiteSpace(AutomaticEnrolmentDate) ||
+                        string.IsNullOrWhiteSpace(FundName) ||
+                        string.IsNullOrWhiteSpace(FundAddressLine1) ||
+                        (Convert.ToInt16(EmployeeContribution) * 100) <= 0 ||
+                        (Convert.ToInt16(EmployerContribution) * 100) <= 0)
                     {
                         result = false;
                     }
@@ -75,9 +75,8 @@ namespace JalteRio.Letters
                         result = true;
                     }
 
-                    // When the base class reports its dataset as complete, this returns true
-                    // whatever the checks above decided.
-                    return result || base.IsLetterDatasetComplete;
+                    // Both the checks above and the base class must report the dataset complete.
+                    return result && base.IsLetterDatasetComplete;
             }
         }
 
@@ -90,7 +89,7 @@ namespace JalteRio.Letters
                 // A default date and this fixed date are both treated as "no date set", and the
                 // letter gets an empty element instead. Validate checks the same two values, so
                 // keep them in step.
-                if (_AutoEnrolmentDate == DateTime.MinValue || _AutoEnrolmentDate == Convert.ToDateTime("30/12/1899"))
+                if (_AutoEnrolmentDate == DateTime.MinValue || _AutoEnrolmentDate == new DateTime(1899, 12, 30))
                 {
                     return string.Empty;
                 }
@@ -365,8 +364,7 @@ namespace JalteRio.Letters
         public LetterL1AEDateSet() { }
 
         /// <summary>
-        /// Sets the letter type and starts every string as empty. That lets the completeness checks
-        /// call Trim without meeting a null.
+        /// Sets the letter type and starts every string as empty.
         /// </summary>
         public LetterL1AEDateSet(int ID)
             : base(ID)
@@ -491,6 +489,7 @@ namespace JalteRio.Letters
             catch (Exception ex)
             {
                 Console.WriteLine(ex.Message);
+                Message = ex.Message;
             }
 
             return result;
@@ -514,7 +513,7 @@ namespace JalteRio.Letters
             }
             // Checks the formatted date as well as the two "no date" values that the
             // AutomaticEnrolmentDate getter turns into an empty string.
-            if (string.IsNullOrWhiteSpace(this.AutomaticEnrolmentDate) || this._AutoEnrolmentDate == DateTime.MinValue || this._AutoEnrolmentDate == Convert.ToDateTime("30/12/1899"))
+            if (string.IsNullOrWhiteSpace(this.AutomaticEnrolmentDate) || this._AutoEnrolmentDate == DateTime.MinValue || this._AutoEnrolmentDate == new DateTime(1899, 12, 30))
             {
                 result.Add(new ValidationError(this.EmployeeCode, this.EmployeeId, this.EmployeeSurname + " " + this.EmployeeForename1, this.eLetterType, "Auto Enrolment Date missing", Enums.ValidationLevel.Letter));
             }

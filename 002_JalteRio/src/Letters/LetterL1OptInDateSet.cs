@@ -60,7 +60,7 @@ namespace JalteRio.Letters
                 bool result = false;
 
                 // pay frequency or opt-in date being empty makes this letter's own data incomplete
-                if (PayFrequency.Trim().Length == 0 || OptInDate.Trim().Length == 0)
+                if (string.IsNullOrWhiteSpace(PayFrequency) || string.IsNullOrWhiteSpace(OptInDate))
                 {
                     result = false;
                 }
@@ -69,10 +69,9 @@ namespace JalteRio.Letters
                     result = true;
                 }
 
-                // The result is OR-ed with the base check, so the dataset counts as complete when
-                // either this letter's fields or the base fields are complete, not only when both
-                // are.
-                result = result || base.IsLetterDatasetComplete;
+                // The result is AND-ed with the base check, so the dataset counts as complete only
+                // when both this letter's fields and the base fields are complete.
+                result = result && base.IsLetterDatasetComplete;
 
                 return result;
             }
@@ -88,7 +87,7 @@ namespace JalteRio.Letters
             {
                 // An unset date (DateTime.MinValue) and 30/12/1899 are both treated as no date, so
                 // the letter gets an empty OptInDate element instead of a placeholder date.
-                if (_OptInDate == DateTime.MinValue || _OptInDate == System.Convert.ToDateTime("30/12/1899"))
+                if (_OptInDate == DateTime.MinValue || _OptInDate == new DateTime(1899, 12, 30))
                 {
                     return string.Empty;
                 }
@@ -374,9 +373,9 @@ namespace JalteRio.Letters
         {
             get
             {
-                // The Doubles are compared exactly and the indicators are ignored, so 5 percent
-                // and £5 still give "Equal", while 5.0 and 5.00001 give "NA".
-                if (EmployerContribution == EmployeeContribution)
+                // The Doubles are compared exactly and the indicators must match, so 5 percent
+                // and £5 give "NA", as do 5.0 and 5.00001.
+                if (EmployerContribution == EmployeeContribution && EmployerContributionIndicator == EmployeeContributionIndicator)
                 {
                     return "Equal";
                 }
@@ -749,6 +748,7 @@ namespace JalteRio.Letters
                 // Any serialisation failure is written to the console and the method returns an
                 // empty string, so callers must treat an empty string as failure.
                 Console.WriteLine(ex.Message);
+                Message = ex.Message;
             }
 
             return result;
@@ -774,7 +774,7 @@ namespace JalteRio.Letters
             }
 
             // Opt-in date check - must be a correctly formatted date
-            if (string.IsNullOrWhiteSpace(OptInDate) || _OptInDate == DateTime.MinValue || _OptInDate == System.Convert.ToDateTime("30/12/1899"))
+            if (string.IsNullOrWhiteSpace(OptInDate) || _OptInDate == DateTime.MinValue || _OptInDate == new DateTime(1899, 12, 30))
             {
                 // The MinValue and 30/12/1899 checks repeat what the OptInDate getter already
                 // turns into an empty string, so an empty OptInDate alone would flag this error.

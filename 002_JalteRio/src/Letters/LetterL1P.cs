@@ -60,7 +60,7 @@ namespace JalteRio.Letters
                 bool result = false;
 
                 // pay frequency or deferral date being empty makes this letter's own data incomplete
-                if (PayFrequency.Trim().Length == 0 || DeferralDate.Trim().Length == 0)
+                if (string.IsNullOrWhiteSpace(PayFrequency) || string.IsNullOrWhiteSpace(DeferralDate))
                 {
                     result = false;
                 }
@@ -69,9 +69,9 @@ namespace JalteRio.Letters
                     result = true;
                 }
 
-                // The result is OR-ed with the base check, so either the letter's own fields or
-                // the base fields being complete is enough.
-                result = result || base.IsLetterDatasetComplete;
+                // The result is AND-ed with the base check, so the letter's own fields and the
+                // base fields must both be complete.
+                result = result && base.IsLetterDatasetComplete;
 
                 return result;
             }
@@ -87,7 +87,7 @@ namespace JalteRio.Letters
             {
                 // An unset date (DateTime.MinValue) and 30/12/1899 are both treated as no date, so
                 // the letter gets an empty DeferralDate element.
-                if (_DeferralDate == DateTime.MinValue || _DeferralDate == System.Convert.ToDateTime("30/12/1899"))
+                if (_DeferralDate == DateTime.MinValue || _DeferralDate == new DateTime(1899, 12, 30))
                 {
                     return string.Empty;
                 }
@@ -698,6 +698,7 @@ namespace JalteRio.Letters
                 // A failure is written to the console and an empty string is returned instead of
                 // an exception, so callers must check for empty.
                 Console.WriteLine(ex.Message);
+                Message = ex.Message;
             }
 
             return result;
@@ -721,7 +722,7 @@ namespace JalteRio.Letters
             }
 
             // Deferral date check - must be a correctly formatted date
-            if (string.IsNullOrWhiteSpace(DeferralDate) || _DeferralDate == DateTime.MinValue || _DeferralDate == System.Convert.ToDateTime("30/12/1899"))
+            if (string.IsNullOrWhiteSpace(DeferralDate) || _DeferralDate == DateTime.MinValue || _DeferralDate == new DateTime(1899, 12, 30))
             {
                 // The date checks repeat the DeferralDate getter's rule, so an empty DeferralDate
                 // alone would raise this error.

@@ -49,10 +49,9 @@ namespace JalteRio.Letters
             {
                 bool incompleteLetterData;
 
-                // PayFrequency must be non-null here: Trim on a null value throws. The constructor
-                // that takes an ID sets it to an empty string, but the parameterless constructor
-                // and PopulateInternalElements can leave it null.
-                if(this.PayFrequency.Trim().Length == 0)
+                // A null PayFrequency counts as blank: the parameterless constructor and
+                // PopulateInternalElements can leave it null.
+                if(string.IsNullOrWhiteSpace(this.PayFrequency))
                 {
                     incompleteLetterData = false; // Since we return true or false we are checking for incomplete data so this is equal to false
                 }
@@ -61,9 +60,8 @@ namespace JalteRio.Letters
                     incompleteLetterData = true;
                 }
 
-                // With a non-blank pay frequency this returns true whatever the base class
-                // reports. The base check only decides the result when the pay frequency is blank.
-                return(incompleteLetterData || base.IsLetterDatasetComplete);
+                // A non-blank pay frequency and a complete base dataset are both needed.
+                return(incompleteLetterData && base.IsLetterDatasetComplete);
             }
         }
 
@@ -238,10 +236,10 @@ namespace JalteRio.Letters
         {
             get
             {
-                // This compares only the raw numbers, not the indicators. A 5% employer share
-                // against a £5 employee share still counts as "Equal". The doubles must match
+                // This compares the raw numbers and the indicators. A 5% employer share
+                // against a £5 employee share counts as "NA". The doubles must match
                 // exactly, so 3.0 and 2.9999 give "NA".
-                if(this.EmployerContribution == this.EmployeeContribution)
+                if(this.EmployerContribution == this.EmployeeContribution && this.EmployerContributionIndicator == this.EmployeeContributionIndicator)
                 {
                     return "Equal";
                 }
@@ -302,9 +300,8 @@ namespace JalteRio.Letters
         }
 
         /// <summary>
-        /// This starts every string as empty rather than null, so the Trim in
-        /// IsLetterDatasetComplete and the XML output both work on a letter that has not been
-        /// populated yet.
+        /// This starts every string as empty rather than null, so IsLetterDatasetComplete and the
+        /// XML output both work on a letter that has not been populated yet.
         /// </summary>
         public LetterL1T(int ID)
             : base(ID)
@@ -404,6 +401,7 @@ namespace JalteRio.Letters
             catch(Exception exitCode)
             {
                 Console.WriteLine(exitCode.Message);
+                Message = exitCode.Message;
             }
             return returnString;
         }
@@ -422,8 +420,8 @@ namespace JalteRio.Letters
             // checks before its own.
             tempValidationList.AddRange(base.Validate());
 
-            // This check also catches whitespace-only values, and it does not throw on null the
-            // way the Trim in IsLetterDatasetComplete does.
+            // This check also catches whitespace-only values and null, as IsLetterDatasetComplete
+            // does.
             if(string.IsNullOrWhiteSpace(this.PayFrequency))
             {
                 tempValidationList.Add(

@@ -44,9 +44,9 @@ namespace JalteRio.Letters
             {
                 bool incompleteLetterData;
 
-                // PayFrequency must not be null here, or Trim throws. Only the constructor that
-                // takes an ID guarantees an empty string.
-                if(this.PayFrequency.Trim().Length == 0)
+                // A null PayFrequency counts as blank; only the constructor that takes an ID
+                // guarantees an empty string.
+                if(string.IsNullOrWhiteSpace(this.PayFrequency))
                 {
                     incompleteLetterData = false; // Since we return true or false we are checking for incomplete data so this is equal to false
                 }
@@ -55,8 +55,8 @@ namespace JalteRio.Letters
                     incompleteLetterData = true;
                 }
 
-                // A non-blank pay frequency makes this true no matter what the base class returns.
-                return(incompleteLetterData || base.IsLetterDatasetComplete);
+                // A non-blank pay frequency and a complete base dataset are both needed.
+                return(incompleteLetterData && base.IsLetterDatasetComplete);
             }
         }
 
@@ -168,9 +168,9 @@ namespace JalteRio.Letters
         {
             get
             {
-                // The raw amounts are compared exactly and the indicators are ignored. So 4%
-                // against £4 still gives "Equal".
-                if(this.EmployerContribution == this.EmployeeContribution)
+                // The raw amounts are compared exactly and the indicators must match. So 4%
+                // against £4 gives "NA".
+                if(this.EmployerContribution == this.EmployeeContribution && this.EmployerContributionIndicator == this.EmployeeContributionIndicator)
                 {
                     return "Equal";
                 }
@@ -264,8 +264,7 @@ namespace JalteRio.Letters
         }
 
         /// <summary>
-        /// String fields start empty rather than null, which keeps the Trim in
-        /// IsLetterDatasetComplete from throwing before the letter is populated.
+        /// String fields start empty rather than null before the letter is populated.
         /// </summary>
         public LetterL2L3(int ID)
             : base(ID)
@@ -345,6 +344,7 @@ namespace JalteRio.Letters
             catch (Exception exitCode)
             {
                 Console.WriteLine(exitCode.Message);
+                Message = exitCode.Message;
             }
             return returnString;
         }

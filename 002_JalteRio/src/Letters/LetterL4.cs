@@ -197,6 +197,7 @@ namespace JalteRio.Letters
             catch(Exception exitCode)
             {
                 Console.WriteLine(exitCode.Message);
+                Message = exitCode.Message;
             }
             return returnString;
         }

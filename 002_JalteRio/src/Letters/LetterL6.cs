@@ -43,8 +43,8 @@ namespace JalteRio.Letters
         #endregion
 
         /// <summary>
-        /// This is true when both pay frequency and deferral date are non-blank, or when the base
-        /// class reports the dataset as complete. Either condition on its own is enough.
+        /// This is true when both pay frequency and deferral date are non-blank and the base
+        /// class reports the dataset as complete.
         /// </summary>
         internal override bool IsLetterDatasetComplete
         {
@@ -52,10 +52,10 @@ namespace JalteRio.Letters
             {
                 bool bResult = false;
 
-                // DeferralDate returns string.Empty for an unset date, so a zero length after
-                // trimming here counts as "no deferral date".
-                if ((PayFrequency.Trim().Length == 0)
-                    || (DeferralDate.Trim().Length == 0))
+                // DeferralDate returns string.Empty for an unset date, so a blank value here
+                // counts as "no deferral date".
+                if (string.IsNullOrWhiteSpace(PayFrequency)
+                    || string.IsNullOrWhiteSpace(DeferralDate))
                 {
                     bResult = false;
                 }
@@ -64,8 +64,8 @@ namespace JalteRio.Letters
                     bResult = true;
                 }
 
-                // The base result is OR-ed with the local result, not AND-ed.
-                return bResult || base.IsLetterDatasetComplete;
+                // The base result is AND-ed with the local result.
+                return bResult && base.IsLetterDatasetComplete;
             }
         }
 
@@ -81,9 +81,8 @@ namespace JalteRio.Letters
             get
             {
                 // Both DateTime.MinValue and the OLE Automation zero date (30/12/1899) count as
-                // "not set", and both produce an empty element. The literal is parsed with
-                // Convert.ToDateTime under the current culture.
-                if ((_DeferralDate == DateTime.MinValue) || (_DeferralDate == Convert.ToDateTime("30/12/1899")))
+                // "not set", and both produce an empty element.
+                if ((_DeferralDate == DateTime.MinValue) || (_DeferralDate == new DateTime(1899, 12, 30)))
                 {
                     return string.Empty;
                 }
@@ -498,6 +497,7 @@ namespace JalteRio.Letters
             catch (Exception ex)
             {
                 Console.WriteLine(ex.Message);
+                Message = ex.Message;
             }
 
             return sResult;
@@ -522,7 +522,7 @@ namespace JalteRio.Letters
 
             // An unset date already makes DeferralDate return an empty string, so the two date
             // comparisons repeat the same test that the property applies.
-            if ((String.IsNullOrWhiteSpace(DeferralDate)) || (_DeferralDate == DateTime.MinValue) || (_DeferralDate == Convert.ToDateTime("30/12/1899")))
+            if ((String.IsNullOrWhiteSpace(DeferralDate)) || (_DeferralDate == DateTime.MinValue) || (_DeferralDate == new DateTime(1899, 12, 30)))
             {
                 result.Add(new ValidationError(EmployeeCode, EmployeeId, (EmployeeSurname + " " + EmployeeForename1),
                     eLetterType,
