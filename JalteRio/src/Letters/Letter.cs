@@ -131,7 +131,7 @@ namespace JalteRio.Letters
         public string EmployeeWorkerStatusDesc
         {
             // No backing field; the text is derived from EmployeeWorkerStatus on every read.
-            get { return ((Enum)this.EmployeeWorkerStatus).GetDescription(); }
+            get { return this.EmployeeWorkerStatus.GetDescription(); }
             // Left empty so XmlSerializer writes the element; a value read back is discarded.
             set { }
         }

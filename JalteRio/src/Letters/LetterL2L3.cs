@@ -42,21 +42,21 @@ namespace JalteRio.Letters
         {
             get
             {
-                bool incompleteLetterData;
+                bool completeLetterData;
 
                 // A null PayFrequency counts as blank; only the constructor that takes an ID
                 // guarantees an empty string.
                 if(string.IsNullOrWhiteSpace(this.PayFrequency))
                 {
-                    incompleteLetterData = false; // Since we return true or false we are checking for incomplete data so this is equal to false
+                    completeLetterData = false;
                 }
                 else
                 {
-                    incompleteLetterData = true;
+                    completeLetterData = true;
                 }
 
                 // A non-blank pay frequency and a complete base dataset are both needed.
-                return(incompleteLetterData && base.IsLetterDatasetComplete);
+                return(completeLetterData && base.IsLetterDatasetComplete);
             }
         }
 
@@ -341,10 +341,10 @@ namespace JalteRio.Letters
                     memoryStreamEmployeeComms.Close();
                 }
             }
-            catch (Exception exitCode)
+            catch (Exception ex)
             {
-                Console.WriteLine(exitCode.Message);
-                Message = exitCode.Message;
+                Console.WriteLine(ex.Message);
+                Message = ex.Message;
             }
             return returnString;
         }
@@ -353,7 +353,7 @@ namespace JalteRio.Letters
         /// Validate the data set for the express purpose of its representative letter-specific data objects as deemed necessary.
         /// </summary>
         /// <returns>
-        /// Returns a list of validation errors to be added to the overall validation error list within the ValidationChecks class.
+        /// Returns a list of validation errors to be added to the controller's overall ValidationErrors list.
         /// </returns>
         internal override List<ValidationError> Validate()
         {

@@ -194,10 +194,10 @@ namespace JalteRio.Letters
                     memoryStreamEmployeeComms.Close();
                 }
             }
-            catch(Exception exitCode)
+            catch (Exception ex)
             {
-                Console.WriteLine(exitCode.Message);
-                Message = exitCode.Message;
+                Console.WriteLine(ex.Message);
+                Message = ex.Message;
             }
             return returnString;
         }
@@ -206,7 +206,7 @@ namespace JalteRio.Letters
         /// Validate the data set for the express purpose of its representative letter-specific data objects as deemed necessary.
         /// </summary>
         /// <returns>
-        /// Returns a list of validation errors to be added to the overall validation error list within the ValidationChecks class.
+        /// Returns a list of validation errors to be added to the controller's overall ValidationErrors list.
         /// </returns>
         internal override List<ValidationError> Validate()
         {
