@@ -287,7 +287,6 @@ namespace JalteRio
                 _letterXml.Clear();
                 _logEntries.Clear();
                 _failedLetters.Clear();
-                _logEntries.Clear();
                 if (IsValid())//validate the data in the xml
                 {
                     _logEntries.Add(new LogEntry("Process started " + DateTime.Now.ToString()));
@@ -320,7 +319,7 @@ namespace JalteRio
                                     Log.CreateLogEntry(new ArrayList(_letterXml), QALogPath);
                                     if (System.Windows.Forms.MessageBox.Show("File has been saved as " + QALogPath + ".  Do you want to open the output file?", "Pension Communications - TEST", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1) == DialogResult.Yes)
                                     {
-                                        Process proc = Process.Start(new ProcessStartInfo(QALogPath) { WindowStyle = ProcessWindowStyle.Maximized, UseShellExecute = true });
+                                        Process.Start(new ProcessStartInfo(QALogPath) { WindowStyle = ProcessWindowStyle.Maximized, UseShellExecute = true });
                                     }
                                 }
                             }
@@ -385,8 +384,7 @@ namespace JalteRio
 
         private bool IsCapableOfSendingData()
         {
-            bool bindingTest = CanBindEndPointAddress();
-            return bindingTest;
+            return CanBindEndPointAddress();
         }
 
         /// <summary>
@@ -399,7 +397,7 @@ namespace JalteRio
             {
                 if (_endPointAddress.Length > 0)
                 {
-                    BasicHttpBinding basicBinding = new BasicHttpBinding();
+                    BasicHttpBinding basicBinding;
                     // The handler is removed before it is added, so repeated publishes on one
                     // controller raise each binding error event once.
                     WebBinding.OEBindingEvent -= new JalteRio.Binding.BindingEvent(WebBinding_OEBindingEvent);
@@ -409,8 +407,8 @@ namespace JalteRio
 
                     if (basicBinding != null)
                     {
-                        EndpointAddress ENR = new EndpointAddress(_endPointAddress);
-                        _service = new UploadServiceClient(basicBinding, ENR);
+                        EndpointAddress endpoint = new EndpointAddress(_endPointAddress);
+                        _service = new UploadServiceClient(basicBinding, endpoint);
                         OEEvnt(Utilities.Enums.CommsEvents.Connecting, "Connection to end point established, connecting to the web service", "Controller.CanBindEndPointAddress");
                         return true;
                     }
@@ -485,7 +483,6 @@ namespace JalteRio
                     {
                         _logEntries.Add(new LogEntry("Employee dataset complete, sorting letters"));
                         {
-                            #region "MyRegion"
                             var letters = from Letter letter in employee.EmployeeLetters
                                           orderby letter.CreationDate
                                           select letter;
@@ -504,7 +501,6 @@ namespace JalteRio
                                 if (letter.Validate().Count == 0)
                                 {
                                     _logEntries.Add(new LogEntry("Letter dataset complete"));
-                                    xmlLetterData = string.Empty;
                                     xmlLetterData = letter.SerializeLetter(_company, employee);
 
                                     // A serialize failure is reported and the letter is failed,
@@ -543,16 +539,16 @@ namespace JalteRio
                                             _logEntries.Add(new LogEntry("Data sent " + DateTime.Now.ToString()));
                                             _logEntries.Add(new LogEntry("Employee Number = " + employee.EmployeeNo.ToString()));
                                             _logEntries.Add(new LogEntry("Letter Id = " + letter.LetterId.ToString()));
-                                            _logEntries.Add(new LogEntry("Response = " + result.ToString()));
+                                            _logEntries.Add(new LogEntry("Response = " + result));
 
                                             // Only the exact service reply "Completed", ignoring
                                             // case, counts as sent. Any other reply marks the
                                             // letter failed and adds it to FailedLetters.
-                                            if (result.ToString().Equals("Completed", StringComparison.CurrentCultureIgnoreCase))
+                                            if (result.Equals("Completed", StringComparison.CurrentCultureIgnoreCase))
                                             {
                                                 letter.SentSuccessfully = true;
 
-                                                OEEvnt(Utilities.Enums.CommsEvents.OfflineLetters, "Letter Id = " + letter.LetterId + " sent.  " + result.ToString(), "Controller.SendPensionData");
+                                                OEEvnt(Utilities.Enums.CommsEvents.OfflineLetters, "Letter Id = " + letter.LetterId + " sent.  " + result, "Controller.SendPensionData");
                                                 OETransEvnt(letter);
 
 
@@ -560,7 +556,7 @@ namespace JalteRio
                                             else
                                             {
                                                 letter.SentSuccessfully = false;
-                                                OEEvnt(Utilities.Enums.CommsEvents.Error, "Letter Id = " + letter.LetterId + " failed.  " + result.ToString(), "Controller.SendPensionData");
+                                                OEEvnt(Utilities.Enums.CommsEvents.Error, "Letter Id = " + letter.LetterId + " failed.  " + result, "Controller.SendPensionData");
                                                 OETransEvnt(letter);
 
                                                 _failedLetters.Add(letter);
@@ -588,7 +584,6 @@ namespace JalteRio
                                 }
 
                             }
-                            #endregion
                         }
                     }
                     else

@@ -168,12 +168,8 @@ namespace JalteRio
         {
             get
             {
-                bool check = true;
-
-
-                return check;
-            }            
-        
+                return true;
+            }
         }
 
         public double EmployeeContribution { get; set; }
