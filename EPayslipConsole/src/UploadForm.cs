@@ -308,7 +308,7 @@ namespace EPayslipConsole
 		private bool SendFiles(ref ArrayList files)
 		{
 			bool uploaded = false;
-			string[] filePath;
+			string[] nameFields;
 
 			int sentCount = 0;
 			byte[] fileStream;
@@ -331,15 +331,15 @@ namespace EPayslipConsole
 
 				fileStream = File.ReadAllBytes(_filePath + file);
 
-				filePath = file.Substring(0, file.Length - 4).Split('¦');
+				nameFields = file.Substring(0, file.Length - 4).Split('¦');
 
 				// Add to list of files in single messages
 				RemoteFileInfo fileInfo = new RemoteFileInfo();
-				fileInfo.FileName = filePath[1] + "¦" + filePath[2] + "¦" + filePath[3] + " " + GetTaxPeriod(filePath[4], filePath[5]) + " " + GetTaxYear(filePath[6]) + ".PDF";
-				fileInfo.Name = filePath[3] + " " + filePath[4] + " " + filePath[5] + " " + GetTaxYear(filePath[6]);
-				fileInfo.Description = filePath[3] + " " + GetTaxPeriod(filePath[4], filePath[5]) + " " + GetTaxYear(filePath[6]);
+				fileInfo.FileName = nameFields[1] + "¦" + nameFields[2] + "¦" + nameFields[3] + " " + GetTaxPeriod(nameFields[4], nameFields[5]) + " " + GetTaxYear(nameFields[6]) + ".PDF";
+				fileInfo.Name = nameFields[3] + " " + nameFields[4] + " " + nameFields[5] + " " + GetTaxYear(nameFields[6]);
+				fileInfo.Description = nameFields[3] + " " + GetTaxPeriod(nameFields[4], nameFields[5]) + " " + GetTaxYear(nameFields[6]);
 				
-				fileInfo.ClientReference = filePath[0];
+				fileInfo.ClientReference = nameFields[0];
 				fileInfo.contentType = "mimetype/for_pdf";
 				fileInfo.Length = fileStream.Length;
 				fileInfo.FileByteStream = fileStream;
@@ -356,13 +356,13 @@ namespace EPayslipConsole
 				}
 
 				// Run year/period info
-				fileMetadata.Add(new FileMetadata() { key = "FileYear", value = filePath[6] });
-				fileMetadata.Add(new FileMetadata() { key = "FilePeriod", value = filePath[4] });
-				fileMetadata.Add(new FileMetadata() { key = "FilePeriodNumber", value = filePath[5] });
+				fileMetadata.Add(new FileMetadata() { key = "FileYear", value = nameFields[6] });
+				fileMetadata.Add(new FileMetadata() { key = "FilePeriod", value = nameFields[4] });
+				fileMetadata.Add(new FileMetadata() { key = "FilePeriodNumber", value = nameFields[5] });
 
 				// Employee info
-				fileMetadata.Add(new FileMetadata() { key = "EmployeeName", value = filePath[2] });
-				fileMetadata.Add(new FileMetadata() { key = "EmployeeEmail", value = filePath[1] });
+				fileMetadata.Add(new FileMetadata() { key = "EmployeeName", value = nameFields[2] });
+				fileMetadata.Add(new FileMetadata() { key = "EmployeeEmail", value = nameFields[1] });
 
 				// File info
 				fileMetadata.Add(new FileMetadata() { key = "FileSize", value = fileInfo.Length.ToString("0") });
@@ -376,7 +376,7 @@ namespace EPayslipConsole
 				arrFiles.Add(fileInfo);
 
 				// Update progress bar
-				pbrProgress.Value = 10 + (int)((decimal)70 / (decimal)files.Count * sentCount);
+				pbrProgress.Value = 10 + (int)(70m / files.Count * sentCount);
 				Application.DoEvents();
 			}
 
@@ -462,7 +462,7 @@ namespace EPayslipConsole
 		{
 			bool uploaded = false;
 			bool failed = false;
-			string[] filePath;
+			string[] nameFields;
 
 			int sentCount = 0;
 			byte[] fileStream;
@@ -497,7 +497,7 @@ namespace EPayslipConsole
 
 						// Same field layout as in ParseFolder. Fields up to index 6 must exist, or
 						// the exception ends the run through the outer catch.
-						filePath = file.Substring(0, file.Length - 4).Split('¦');
+						nameFields = file.Substring(0, file.Length - 4).Split('¦');
 
 						// Add to list of files in single messages
 						RemoteFileInfoWithCredentials fileInfo = new RemoteFileInfoWithCredentials();
@@ -506,11 +506,11 @@ namespace EPayslipConsole
 						// With the fields ref, mail, name, Payslip, M, 3, 2012 this gives
 						// "mail¦name¦Payslip June 2012-2013.PDF". Name keeps the raw "M 3"
 						// instead.
-						fileInfo.FileName = filePath[1] + "¦" + filePath[2] + "¦" + filePath[3] + " " + GetTaxPeriod(filePath[4], filePath[5]) + " " + GetTaxYear(filePath[6]) + ".PDF";
-						fileInfo.Name = filePath[3] + " " + filePath[4] + " " + filePath[5] + " " + GetTaxYear(filePath[6]);
-						fileInfo.Description = filePath[3] + " " + GetTaxPeriod(filePath[4], filePath[5]) + " " + GetTaxYear(filePath[6]);
+						fileInfo.FileName = nameFields[1] + "¦" + nameFields[2] + "¦" + nameFields[3] + " " + GetTaxPeriod(nameFields[4], nameFields[5]) + " " + GetTaxYear(nameFields[6]) + ".PDF";
+						fileInfo.Name = nameFields[3] + " " + nameFields[4] + " " + nameFields[5] + " " + GetTaxYear(nameFields[6]);
+						fileInfo.Description = nameFields[3] + " " + GetTaxPeriod(nameFields[4], nameFields[5]) + " " + GetTaxYear(nameFields[6]);
 
-						fileInfo.ClientReference = filePath[0];
+						fileInfo.ClientReference = nameFields[0];
 						fileInfo.contentType = "mimetype/for_pdf";
 						fileInfo.Length = fileStream.Length;
 						fileInfo.FileByteStream = fileStream;
@@ -527,13 +527,13 @@ namespace EPayslipConsole
 						}
 
 						// Run year/period info
-						fileMetadata.Add(new FileMetadata() { key = "FileYear", value = filePath[6] });
-						fileMetadata.Add(new FileMetadata() { key = "FilePeriod", value = filePath[4] });
-						fileMetadata.Add(new FileMetadata() { key = "FilePeriodNumber", value = filePath[5] });
+						fileMetadata.Add(new FileMetadata() { key = "FileYear", value = nameFields[6] });
+						fileMetadata.Add(new FileMetadata() { key = "FilePeriod", value = nameFields[4] });
+						fileMetadata.Add(new FileMetadata() { key = "FilePeriodNumber", value = nameFields[5] });
 
 						// Employee info
-						fileMetadata.Add(new FileMetadata() { key = "EmployeeName", value = filePath[2] });
-						fileMetadata.Add(new FileMetadata() { key = "EmployeeEmail", value = filePath[1] });
+						fileMetadata.Add(new FileMetadata() { key = "EmployeeName", value = nameFields[2] });
+						fileMetadata.Add(new FileMetadata() { key = "EmployeeEmail", value = nameFields[1] });
 
 						// File info
 						fileMetadata.Add(new FileMetadata() { key = "FileSize", value = fileInfo.Length.ToString("0") });
@@ -547,7 +547,7 @@ namespace EPayslipConsole
 						if (SendFile(ref uploadService, ref fileInfo))
 						{
 							// Update progress bar
-							pbrProgress.Value = 10 + (int)((decimal)80 / (decimal)files.Count * sentCount);
+							pbrProgress.Value = 10 + (int)(80m / files.Count * sentCount);
 						}
 						else
 						{
@@ -565,7 +565,7 @@ namespace EPayslipConsole
 						// Tidy up
 						fileInfo = null;
 						fileMetadata = null;
-						filePath = null;
+						nameFields = null;
 						fileStream = null;
 					}
 				}
